@@ -134,7 +134,7 @@ namespace UnityEngine
     public class Transform : Component, IEnumerable
     {
         public Transform parent;
-        public Vector3 localScale = new Vector3(1, 1, 1);
+        public Vector3 localScale;
         internal List<Transform> children = new List<Transform>();
 
         public int childCount => children.Count;

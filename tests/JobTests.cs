@@ -174,8 +174,9 @@ public class JobTests
     public void ContactListFollowsTheFileChangedFromOutside()
     {
         Add("alice", "12345");
-        File.WriteAllText(Contacts, "bob|67890;carol|55555;");
+        Add("bob", "67890");
+        File.WriteAllText(Contacts, "carol|55555;");
         Run("wait 0.2");
-        Assert.Equal(new[] { "bob|67890", "carol|55555" }, Rows());
+        Assert.Equal(new[] { "carol|55555" }, Rows());
     }
 }
