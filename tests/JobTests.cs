@@ -57,6 +57,9 @@ public class JobTests
         Add("alice", "12345");
         Add("bob", "67890");
         Assert.Equal(new[] { "alice|12345", "bob|67890" }, Rows());
+        File.WriteAllText(Contacts, "carol|55555;");
+        Run("wait 0.2");
+        Assert.Equal(new[] { "carol|55555" }, Rows());
     }
 
     [Fact]
@@ -168,15 +171,5 @@ public class JobTests
             Run("wait 2");
         }
         Assert.Equal("alice|12345;", File.ReadAllText(Contacts));
-    }
-
-    [Fact]
-    public void ContactListFollowsTheFileChangedFromOutside()
-    {
-        Add("alice", "12345");
-        Add("bob", "67890");
-        File.WriteAllText(Contacts, "carol|55555;");
-        Run("wait 0.2");
-        Assert.Equal(new[] { "carol|55555" }, Rows());
     }
 }
