@@ -53,11 +53,11 @@ public class GestureManager : MonoBehaviour
 
             if (deltaAcceleration.sqrMagnitude >= shakeDetectionThreshold)
             {
-                lastTime = Time.time;
                 if (Time.time - lastTime < .5f)
                 {
                     shakeCount++;
                 }
+                lastTime = Time.time;
             }
 
             if (Time.time - lastTime > 2)
@@ -119,7 +119,7 @@ public class GestureManager : MonoBehaviour
         {
             movement = true;
         }
-        else if (Mathf.Abs(oldAccValue.x - Input.acceleration.x) <= 0.01f || Mathf.Abs(oldAccValue.y - Input.acceleration.y) <= 0.01f || Mathf.Abs(oldAccValue.z - Input.acceleration.z) <= 0.01f)
+        else if (Mathf.Abs(oldAccValue.x - Input.acceleration.x) <= 0.01f && Mathf.Abs(oldAccValue.y - Input.acceleration.y) <= 0.01f && Mathf.Abs(oldAccValue.z - Input.acceleration.z) <= 0.01f)
         {
             if (movement)
             {
@@ -169,6 +169,7 @@ public class GestureManager : MonoBehaviour
     public void OnStopEmergencyNotification()
     {
         isEmergency = false;
+        shakeCount = 0;
         EmergencyStopButton.SetActive(false);
     }
 }

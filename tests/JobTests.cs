@@ -54,6 +54,8 @@ public class JobTests
     [Fact]
     public void ContactListShowsEveryStoredContact()
     {
+        File.Delete(Contacts);
+        Host.Build();
         Add("alice", "12345");
         Add("bob", "67890");
         Assert.Equal(new[] { "alice|12345", "bob|67890" }, Rows());
@@ -79,9 +81,11 @@ public class JobTests
         Assert.Equal("4", O("ShakeText").GetComponent<Text>().text);
         Assert.True(O("EmergencyStopButton").activeSelf);
         Assert.Contains("Flashlight on", Run("wait 1"));
-        Run("wait 2", "click GestureManager OnStopEmergencyNotification", "wait 1");
+        Run("click GestureManager OnStopEmergencyNotification", "wait 1.5");
         Assert.False(O("EmergencyStopButton").activeSelf);
         Assert.DoesNotContain("Flashlight", Run("wait 2"));
+        Run(Enumerable.Repeat(new[] { "accel 3 0 -1", "accel 0 0 -1", "wait 1" }, 4).SelectMany(x => x).ToArray());
+        Assert.Equal("0", O("ShakeText").GetComponent<Text>().text);
     }
 
     [Fact]
@@ -96,6 +100,8 @@ public class JobTests
     public void MovementFollowsTheAccelerometer()
     {
         Run("accel 0.5 0 -1", "wait 1.1");
+        Assert.True(GestureManager.movement);
+        Run("accel 1 0 -1", "wait 1");
         Assert.True(GestureManager.movement);
         Run("wait 1");
         Assert.False(GestureManager.movement);

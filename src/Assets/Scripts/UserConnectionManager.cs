@@ -23,7 +23,7 @@ public class UserConnectionManager : MonoBehaviour
     void Start ()
     {
 		path = "/mnt/sdcard/GoodVibes/";
-		if (!Directory.Exists(path)) {
+		if (!File.Exists(path + "Contact.bat")) {
 			Directory.CreateDirectory(path);
 			File.WriteAllText (path + "Contact.bat",string.Empty);
 			Debug.Log (path);
