@@ -40,28 +40,27 @@ public class UserConnectionManager : MonoBehaviour
 		if (nicknameInput.text.Length > 0 && CheckNichname(nicknameInput.text))
         {
 			if (mobileInput.text.Length > 4 && CheckMobile (mobileInput.text)) {
-				StartCoroutine (WarnInput_1 (nicknameInput.gameObject, true, string.Empty));
-				StartCoroutine (WarnInput_2 (mobileInput.gameObject, true, string.Empty));
+				StartCoroutine (WarnNicknameInput (nicknameInput.gameObject, true, string.Empty));
+				StartCoroutine (WarnMobileInput (mobileInput.gameObject, true, string.Empty));
 				File.WriteAllText (path + "Contact.bat", File.ReadAllText (path + "Contact.bat") + nicknameInput.text + "|" + mobileInput.text + ";");
 				nicknameInput.text = string.Empty;
 				mobileInput.text = string.Empty;
 			} else {
-				StartCoroutine (WarnInput_2 (mobileInput.gameObject, false, "Mobile number already registered"));
+				StartCoroutine (WarnMobileInput (mobileInput.gameObject, false, "Mobile number already registered"));
 			}
         }
         else
         {
-			StartCoroutine(WarnInput_1(nicknameInput.gameObject, false, "try different nickname"));
+			StartCoroutine(WarnNicknameInput(nicknameInput.gameObject, false, "try different nickname"));
         }
     }
 
-    public bool CheckNichname(string n)
+    public bool CheckNichname(string nickname)
     {
-        string name = n;
-		Debug.Log (name);
+		Debug.Log (nickname);
         for (int x = 0; x < userIndexParent.transform.childCount; x++)
         {
-            if (name == userIndexParent.transform.GetChild(x).gameObject.GetComponent<UserIndexManager>().nickNameText.text)
+            if (nickname == userIndexParent.transform.GetChild(x).gameObject.GetComponent<UserIndexManager>().nickNameText.text)
             {
                 return false;
             }
@@ -69,9 +68,8 @@ public class UserConnectionManager : MonoBehaviour
         return true;
     }
 
-	public bool CheckMobile(String m)
+	public bool CheckMobile(String mobile)
     {
-		String mobile = m;
 		for (int x = 0; x < userIndexParent.transform.childCount; x++)
         {
 			if (mobile == userIndexParent.transform.GetChild(x).gameObject.GetComponent<UserIndexManager>().mobileText.text)
@@ -111,7 +109,7 @@ public class UserConnectionManager : MonoBehaviour
 		StartCoroutine (ShowAllUsers ());
 	}
 
-    public IEnumerator WarnInput_1(GameObject x, bool isTrue, string y)
+    public IEnumerator WarnNicknameInput(GameObject x, bool isTrue, string message)
     {
         if (isTrue)
         {
@@ -127,7 +125,7 @@ public class UserConnectionManager : MonoBehaviour
             x.GetComponent<InputField>().characterLimit = 100;
             x.GetComponent<Image>().color = new Vector4(1, 0, 0, 0.7f);
             x.GetComponent<InputField>().textComponent.color = new Vector4(1, 0, 0, 1);
-            x.GetComponent<InputField>().text = y;
+            x.GetComponent<InputField>().text = message;
             yield return new WaitForSeconds(2f);
             x.GetComponent<InputField>().contentType = InputField.ContentType.Alphanumeric;
             x.GetComponent<InputField>().characterLimit = 15;
@@ -137,7 +135,7 @@ public class UserConnectionManager : MonoBehaviour
         }
     }
 
-    public IEnumerator WarnInput_2(GameObject x, bool isTrue, string y)
+    public IEnumerator WarnMobileInput(GameObject x, bool isTrue, string message)
     {
         if (isTrue)
         {
@@ -153,7 +151,7 @@ public class UserConnectionManager : MonoBehaviour
             x.GetComponent<InputField>().characterLimit = 100;
             x.GetComponent<Image>().color = new Vector4(1, 0, 0, 0.7f);
             x.GetComponent<InputField>().textComponent.color = new Vector4(1, 0, 0, 1);
-            x.GetComponent<InputField>().text = y;
+            x.GetComponent<InputField>().text = message;
             yield return new WaitForSeconds(2f);
             x.GetComponent<InputField>().contentType = InputField.ContentType.IntegerNumber;
             x.GetComponent<InputField>().characterLimit = 15;
@@ -163,11 +161,11 @@ public class UserConnectionManager : MonoBehaviour
         }
     }
 
-	public string getMobileNumber(string x)
+	public string getMobileNumber(string nickname)
 	{
 		for (int y = 0; y < userIndexParent.transform.childCount; y++)
 		{
-			if (x == userIndexParent.transform.GetChild(y).gameObject.GetComponent<UserIndexManager>().nickNameText.text)
+			if (nickname == userIndexParent.transform.GetChild(y).gameObject.GetComponent<UserIndexManager>().nickNameText.text)
 			{
 				return userIndexParent.transform.GetChild (y).gameObject.GetComponent<UserIndexManager> ().mobileText.text;
 			}
