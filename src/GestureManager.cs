@@ -92,7 +92,7 @@ public class GestureManager : MonoBehaviour
                 {
                     if (clickCount == 1)
                     {
-                        StartCoroutine(SSetting());
+                        StartCoroutine(EscapeClickWindow());
                     }
                     clickCount++;
                 }
@@ -129,7 +129,7 @@ public class GestureManager : MonoBehaviour
         StartCoroutine(CheckMovement());
     }
 
-    public IEnumerator SSetting()
+    public IEnumerator EscapeClickWindow()
     {
         isEscapeClick = true;
         yield return new WaitForSeconds(interval);
