@@ -5,11 +5,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class GoodVibesTests
 {
     const string Contacts = "/mnt/sdcard/GoodVibes/Contact.bat";
 
-    public JobTests()
+    public GoodVibesTests()
     {
         Directory.CreateDirectory("/mnt/sdcard/GoodVibes");
         File.WriteAllText(Contacts, "");
